@@ -17,6 +17,14 @@ namespace GloryHole {
 		SOUND,
 		HIGH_SCORE
 	}
+
+	/// <summary>
+	/// The SoundManager's clip numbers.
+	/// </summary>
+	public enum SOUND {
+		WIN,
+		SPLAT
+	}
 	
 	/// <summary>
 	/// Shows and hides menu groups. Each Show method ignores an unassigned object, so a scene may
