@@ -126,7 +126,7 @@ public class SpriteNumber : MonoBehaviour {
 			bounds -= thisWidth;
 			_start = (bounds/2) * Scale.x;
 			for(int i=0; i<MaxDigits; i++){
-				_digits[i].transform.Translate (_start, 0, 0);
+				_digits[i].transform.Translate (-_start, 0, 0);
 			}
 		}
 	}
