@@ -46,7 +46,7 @@ namespace UnityEngine {
 			for ( Type t = target.GetType(); t != null; t = t.BaseType ) {
 				FieldInfo f = t.GetField( field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic );
 				if ( f != null ) {
-					f.SetValue( target, value );
+					f.SetValue( target, f.FieldType.IsEnum ? Enum.ToObject( f.FieldType, value ) : value );
 					return;
 				}
 			}

@@ -216,7 +216,7 @@ public class GameTests : LoopTest {
 		Assert.Equal( 9, G.CameraMover.ViewPoint );
 		Assert.InRange( G.CameraMover.transform.position.z, -19.9f, last.z - 0.01f );
 		PlayerLoop.Step( 120 );
-		Assert.Equal( last.ToString(), G.CameraMover.transform.position.ToString() );
+		At( last, G.CameraMover.transform.position );
 	}
 
 	[Fact]

@@ -39,6 +39,10 @@ public abstract class LoopTest : IDisposable {
 		return (T)target.GetType().GetField( name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic ).GetValue( target );
 	}
 
+	protected static void At( Vector3 expected, Vector3 actual ) {
+		Assert.Equal( new[] { expected.x, expected.y, expected.z }, new[] { actual.x, actual.y, actual.z }, ( a, b ) => Mathf.Abs( a - b ) < 0.005f );
+	}
+
 	protected string[] Lines() {
 		return Output.ToString().Split( '\n', StringSplitOptions.RemoveEmptyEntries );
 	}
