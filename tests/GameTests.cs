@@ -51,9 +51,11 @@ public class GameTests : LoopTest {
 		}
 	}
 
-	// A clean pass, then far taps until the last part is knocked off, the walls still moving.
-	private static void PlayUntilNoPartsLeft() {
-		GameScene.Command( "tap" );
+	// Far taps (after a clean pass when scoring) until the last part is knocked off, the walls still moving.
+	private static void PlayUntilNoPartsLeft( bool scoring ) {
+		if ( scoring ) {
+			GameScene.Command( "tap" );
+		}
 		while ( G.Plug.PartsLeft > 0 ) {
 			TapFar( false );
 			while ( !WallsStill() && G.Plug.PartsLeft > 0 ) {
@@ -117,7 +119,7 @@ public class GameTests : LoopTest {
 	public void GameOverWaitsForBothWallsReportsTheScoreThenShowsTheAdAndTheMenu() {
 		Advertisement.isInitialized = true;
 		GameScene.Start();
-		PlayUntilNoPartsLeft();
+		PlayUntilNoPartsLeft( true );
 		Assert.False( Shown( "game over message" ) );
 		WaitForWalls();
 		Assert.True( Shown( "game over message" ) );
@@ -128,6 +130,8 @@ public class GameTests : LoopTest {
 		PlayerLoop.Step( 20 );
 		Assert.Contains( "ad shown: unity ads video", Lines() );
 		Assert.True( Shown( "game over" ) );
+		GameScene.Command( "scores" );
+		Assert.Contains( "leaderboards shown: board 0 best 1", Lines() );
 		GameScene.Command( "menu" );
 		Assert.Equal( 1, Loads( "main_menu" ) );
 	}
@@ -148,13 +152,15 @@ public class GameTests : LoopTest {
 	[Fact]
 	public void PauseHoldsAPendingGameOver() {
 		GameScene.Start();
-		PlayUntilNoPartsLeft();
+		PlayUntilNoPartsLeft( false );
 		Press( Button( BTN.PAUSE ) );
 		WaitForWalls();
 		Assert.True( Shown( "pause" ) );
 		Assert.False( Shown( "game over message" ) );
 		GameScene.Command( "resume" );
 		Assert.True( Shown( "game over message" ) );
+		Assert.Contains( "sound: win", Lines() );
+		Assert.DoesNotContain( Lines(), l => l.StartsWith( "score reported" ) );
 	}
 
 	[Fact]
