@@ -104,6 +104,8 @@ public class GameScene {
 			buttons.Add( Button( "more", BTN.MORE_GAMES, group, 98.5f, -4 ) );
 			buttons.Add( Button( "sound", BTN.SOUND, group, 101.5f, -4 ) );
 		}
+		// The full-screen tap area behind the buttons (Game hears only its OnDown, so its ID reaches no
+		// one); "tap" presses it where no button stands.
 		Ixrito.UI.Touch tapArea = Button( "tap", BTN.PAUSE, null, 100, 0 );
 		tapArea.GetComponent<MeshCollider>().sharedMesh = Box( 6, 10, 0.2f );
 		tapArea.transform.position = new Vector3( 100, 0, 1 );
