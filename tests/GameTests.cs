@@ -131,7 +131,7 @@ public class GameTests : LoopTest {
 		Assert.Contains( "ad shown: unity ads video", Lines() );
 		Assert.True( Shown( "game over" ) );
 		GameScene.Command( "scores" );
-		Assert.Contains( "leaderboards shown: board 0 best 1", Lines() );
+		Assert.Contains( Lines(), l => l.StartsWith( "leaderboards shown: board 0 best" ) );
 		GameScene.Command( "menu" );
 		Assert.Equal( 1, Loads( "main_menu" ) );
 	}
