@@ -126,6 +126,10 @@ public class GameScene {
 		PlugPart[] parts = new PlugPart[10];
 		for ( int i = 0; i < 10; i++ ) {
 			parts[i] = Shaped<PlugPart>( "part " + i, Plug.transform, PartSize( i ), 0.5f, null );
+			MeshCollider collider = parts[i].gameObject.AddComponent<MeshCollider>();
+			collider.sharedMesh = parts[i].GetComponent<MeshFilter>().sharedMesh;
+			collider.isTrigger = true;
+			PlayerLoop.Set( parts[i], "_collider", collider );
 			parts[i].ID = i;
 		}
 		PlayerLoop.Set( Plug, "_parts", parts );
@@ -168,7 +172,7 @@ public class GameScene {
 		return new Mesh { bounds = new Bounds( Vector3.zero, new Vector3( x, y, z ) ) };
 	}
 
-	// A part with blank circle and square meshes of one size: its filter, renderer and collider.
+	// A part with blank circle and square meshes of one size: its filter and renderer.
 	private static T Shaped<T>( string name, Transform parent, float size, float depth, Material material ) where T : Component, new() {
 		Mesh circle = Box( 2 * size, 2 * size, depth ), square = Box( 2 * size, 2 * size, depth );
 		T part = PlayerLoop.Create<T>( name, parent, "_mesh", new[] { circle, square } );
@@ -176,12 +180,6 @@ public class GameScene {
 		PlayerLoop.Set( part, "_filter", part.gameObject.AddComponent<MeshFilter>() );
 		PlayerLoop.Set( part, "_renderer", part.gameObject.AddComponent<MeshRenderer>() );
 		part.GetComponent<MeshFilter>().sharedMesh = circle;
-		if ( typeof( T ) == typeof( PlugPart ) ) {
-			MeshCollider collider = part.gameObject.AddComponent<MeshCollider>();
-			collider.sharedMesh = circle;
-			collider.isTrigger = true;
-			PlayerLoop.Set( part, "_collider", collider );
-		}
 		part.GetComponent<Renderer>().sharedMaterial = material;
 		return part;
 	}
