@@ -47,6 +47,7 @@ namespace UnityEngine {
 		public const float Infinity = float.PositiveInfinity;
 		public const float Deg2Rad = PI / 180f;
 		public static float Abs( float f ) => Math.Abs( f );
+		public static int Abs( int i ) => Math.Abs( i );
 		public static float Sin( float f ) => MathF.Sin( f );
 		public static float Tan( float f ) => MathF.Tan( f );
 		public static float Atan( float f ) => MathF.Atan( f );

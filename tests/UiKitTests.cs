@@ -103,9 +103,9 @@ public class UiKitTests : LoopTest {
 	}
 
 	[Theory]
-	[InlineData( 1, false, "-1.00 1.50 2.50" )]
-	[InlineData( 0, false, "-2.50 0.00 1.00" )]
-	[InlineData( 0, true, "0.50 -1.00 -2.00" )]
+	[InlineData( 1, false, "1.00 2.50 3.50" )]
+	[InlineData( 0, false, "-1.00 0.50 1.50" )]
+	[InlineData( 0, true, "1.00 -0.50 -1.50" )]
 	public void MeshNumberLaysOutPrefixAndDigitsLeftOrCentredEitherWay( int alignment, bool reverse, string positions ) {
 		Mesh[] digits = Enumerable.Range( 0, 10 ).Select( i => Box( 1, 1, 1 ) ).ToArray();
 		Mesh prefix = Box( 2, 1, 1 );
@@ -137,6 +137,9 @@ public class UiKitTests : LoopTest {
 		number.SetNumber( 43 );
 		PlayerLoop.Step();
 		Assert.Equal( "-0.25", shown[1].transform.localPosition.x.ToString( "0.00" ) );
+		number.SetNumber( -42 );
+		PlayerLoop.Step();
+		Assert.Equal( "x 4 2", string.Join( " ", shown.Select( s => s.sprite.name ) ) );
 	}
 
 	[Fact]

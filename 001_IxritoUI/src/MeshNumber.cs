@@ -78,6 +78,7 @@ public class MeshNumber : MonoBehaviour {
 		float spacing = 0;
 		float width =0;
 		float alignmentOffset =0;
+		float direction = ReverseDirection ? -1 : 1;
 		int j = 0;
 		
 		// Sign is dropped, so -12 and 12 look the same.
@@ -98,17 +99,17 @@ public class MeshNumber : MonoBehaviour {
 				switch(_translationAxis){
 					case AXIS.X:
 						width = (_sprites[i].sharedMesh.bounds.size.x+Spacing);
-						// Each digit is placed at the running offset minus half its width.
-						// Example: widths 1 and 1 put centres at -0.5 and 0.5.
-						_digits[i].transform.Translate ((spacing-width/2)*Scale.x,0,0);
+						// Each digit is placed at the running offset plus half its width in the
+						// direction of growth. Example: widths 1 and 1 put centres at 0.5 and 1.5.
+						_digits[i].transform.Translate ((spacing+direction*width/2)*Scale.x,0,0);
 						break;
 					case AXIS.Y:
 						width = (_sprites[i].sharedMesh.bounds.size.y+Spacing);
-						_digits[i].transform.Translate (0,(spacing-width/2)*Scale.y,0);
+						_digits[i].transform.Translate (0,(spacing+direction*width/2)*Scale.y,0);
 						break;
 					case AXIS.Z:
 						width = (_sprites[i].sharedMesh.bounds.size.z+Spacing);
-						_digits[i].transform.Translate (0,0,(spacing-width/2)*Scale.z);
+						_digits[i].transform.Translate (0,0,(spacing+direction*width/2)*Scale.z);
 						break;
 				}
 				if(ReverseDirection){
@@ -122,9 +123,8 @@ public class MeshNumber : MonoBehaviour {
 			}
 		}
 		if(_alignment == ALIGNMENT.CENTER){
-			// The last width is removed so the shift centres the row; its sign follows
-			// ReverseDirection.
-			alignmentOffset -= width;
+			// The row starts at the origin, so a shift by half its width centres it; its sign
+			// follows ReverseDirection.
 			switch(_translationAxis){
 				case AXIS.X:
 					alignmentOffset = (alignmentOffset/2)*Scale.x;

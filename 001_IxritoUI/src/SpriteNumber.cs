@@ -90,8 +90,8 @@ public class SpriteNumber : MonoBehaviour {
 		float _start;
 		int j = 0;
 		
-		// A negative value yields a '-' character, and num[j]-48 is then not 0 to 9.
-		num = _value.ToString ();
+		// Sign is dropped, so -12 and 12 look the same.
+		num = Mathf.Abs (_value).ToString ();
 		digits = num.Length;
 		for(int i=0; i<MaxDigits; i++){
 			_sprites[i].color = Colour;
