@@ -42,7 +42,6 @@ namespace UnityEngine.Advertisements {
 			isInitialized = true;
 			Console.WriteLine( "unity ads initialized: " + gameId );
 		}
-		public static bool IsReady() => isInitialized;
 		public static bool IsReady( string zone ) => isInitialized;
 		public static void Show( string zone, ShowOptions options ) {
 			Console.WriteLine( "ad shown: unity ads " + zone );

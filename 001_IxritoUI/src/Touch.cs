@@ -41,6 +41,7 @@ public class Touch : MonoBehaviour{
 		_leave = false;
 	}
 	void OnEnable(){
+		SetGraphicState (enSTATES.UP);
 		_state = enSTATES.UP;
 		_up = false;
 		_down = false;

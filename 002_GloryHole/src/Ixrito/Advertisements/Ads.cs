@@ -177,7 +177,7 @@ namespace Ixrito.Advertisements {
 			
 				case PROVIDER.UNITY_ADS:
 				
-					if ( Advertisement.isInitialized && Advertisement.IsReady() ) {
+					if ( Advertisement.isInitialized && Advertisement.IsReady( UnityAdsID ) ) {
 			
 						_adDone = false;
 						Advertisement.Show ( UnityAdsID, new ShowOptions { resultCallback = AdDone });
