@@ -19,10 +19,6 @@ public class GameTests : LoopTest {
 		return G.Groups[group].activeSelf;
 	}
 
-	private static bool WallsStill() {
-		return G.Holes[0].transform.position.z % 10 == 0 && G.Holes[1].transform.position.z % 10 == 0;
-	}
-
 	// The index of the opening a wall shows, -1 for none.
 	private static int Opening( Hole hole ) {
 		return System.Array.FindIndex( Field<HolePart[]>( hole, "_parts" ), p => p.gameObject.activeSelf );
@@ -46,7 +42,7 @@ public class GameTests : LoopTest {
 		}
 		Press( Field<Ixrito.UI.Touch>( G.Game, "_tapArea" ) );
 		PlayerLoop.Step( 3 );
-		while ( wait && !WallsStill() ) {
+		while ( wait && !G.WallsStill() ) {
 			PlayerLoop.Step();
 		}
 	}
@@ -58,15 +54,15 @@ public class GameTests : LoopTest {
 		}
 		while ( G.Plug.PartsLeft > 0 ) {
 			TapFar( false );
-			while ( !WallsStill() && G.Plug.PartsLeft > 0 ) {
+			while ( !G.WallsStill() && G.Plug.PartsLeft > 0 ) {
 				PlayerLoop.Step();
 			}
 		}
-		Assert.False( WallsStill() );
+		Assert.False( G.WallsStill() );
 	}
 
 	private static void WaitForWalls() {
-		while ( !WallsStill() ) {
+		while ( !G.WallsStill() ) {
 			PlayerLoop.Step();
 		}
 		PlayerLoop.Step( 3 );

@@ -68,11 +68,16 @@ public class GameScene {
 		}
 		if ( button == "tap" ) {
 			PlayerLoop.Step( 3 );
-			for ( int i = 0; i < 600 && ( Holes[0].transform.position.z % 10 != 0 || Holes[1].transform.position.z % 10 != 0 ); i++ ) {
+			for ( int i = 0; i < 600 && !WallsStill(); i++ ) {
 				PlayerLoop.Step();
 			}
 		}
 		PlayerLoop.Step( button == "restart" || button == "menu" ? 140 : 5 );
+	}
+
+	// Both moving walls stand at one of their stops (back, middle or front).
+	public bool WallsStill() {
+		return Holes[0].transform.position.z % 10 == 0 && Holes[1].transform.position.z % 10 == 0;
 	}
 
 	public string State() {
