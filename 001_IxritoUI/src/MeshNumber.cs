@@ -32,18 +32,18 @@ public class MeshNumber : MonoBehaviour {
 	[SerializeField] ALIGNMENT _alignment = ALIGNMENT.LEFT;
 	[SerializeField] AXIS _translationAxis;
 	GameObject[] _digits;
-	MeshFilter[] _sprites;
+	MeshFilter[] _filters;
 	[SerializeField] int _value;
 	STATE _state;
 	bool _set;
 
 	void Start () {
 		_digits = new GameObject [MaxDigits];
-		_sprites = new MeshFilter [MaxDigits];
+		_filters = new MeshFilter [MaxDigits];
 		for(int i=0; i<MaxDigits; i++){
 			_digits[i] = new GameObject(i.ToString ());
 			_digits[i].layer =  gameObject.layer;
-			_sprites[i] = _digits[i].AddComponent<MeshFilter>();
+			_filters[i] = _digits[i].AddComponent<MeshFilter>();
 			MeshRenderer thisRenderer = _digits[i].AddComponent<MeshRenderer>();
 			thisRenderer.sharedMaterial = Material;
 			_digits[i].transform.position = transform.position;
@@ -87,28 +87,28 @@ public class MeshNumber : MonoBehaviour {
 		for(int i=0; i<MaxDigits; i++){
 			if(j < digits){
 				if(Prefix != null && i == 0){
-					_sprites[i].sharedMesh = Prefix;
+					_filters[i].sharedMesh = Prefix;
 					// Assigning mesh after sharedMesh gives this slot its own instance of the
 					// prefix mesh.
-					_sprites[i].mesh = Prefix;
+					_filters[i].mesh = Prefix;
 				}else{
-					_sprites[i].sharedMesh = Numbers[num[j]-48];
+					_filters[i].sharedMesh = Numbers[num[j]-48];
 					j++;
 				}
 				_digits[i].transform.localPosition = Vector3.zero;
 				switch(_translationAxis){
 					case AXIS.X:
-						width = (_sprites[i].sharedMesh.bounds.size.x+Spacing);
+						width = (_filters[i].sharedMesh.bounds.size.x+Spacing);
 						// Each digit is placed at the running offset plus half its width in the
 						// direction of growth. Example: widths 1 and 1 put centres at 0.5 and 1.5.
 						_digits[i].transform.Translate ((spacing+direction*width/2)*Scale.x,0,0);
 						break;
 					case AXIS.Y:
-						width = (_sprites[i].sharedMesh.bounds.size.y+Spacing);
+						width = (_filters[i].sharedMesh.bounds.size.y+Spacing);
 						_digits[i].transform.Translate (0,(spacing+direction*width/2)*Scale.y,0);
 						break;
 					case AXIS.Z:
-						width = (_sprites[i].sharedMesh.bounds.size.z+Spacing);
+						width = (_filters[i].sharedMesh.bounds.size.z+Spacing);
 						_digits[i].transform.Translate (0,0,(spacing+direction*width/2)*Scale.z);
 						break;
 				}
@@ -119,7 +119,7 @@ public class MeshNumber : MonoBehaviour {
 				}
 				alignmentOffset += width;
 			}else{
-				_sprites[i].sharedMesh = null;
+				_filters[i].sharedMesh = null;
 			}
 		}
 		if(_alignment == ALIGNMENT.CENTER){
