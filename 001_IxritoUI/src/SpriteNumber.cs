@@ -86,8 +86,8 @@ public class SpriteNumber : MonoBehaviour {
 		float bounds = 0;
 		float thisWidth =0;
 		float lastWidth = 0;
-		float _root = 0;
-		float _start;
+		float root = 0;
+		float start;
 		int j = 0;
 		
 		// Sign is dropped, so -12 and 12 look the same.
@@ -110,9 +110,9 @@ public class SpriteNumber : MonoBehaviour {
 					lastWidth = (_sprites[i-1].sprite.bounds.size.x+Spacing);
 					// Each sprite is shifted by half its own and half the previous width. Example:
 					// widths 1 and 1 with Spacing 0 put the second sprite 1 unit right.
-					_root += (lastWidth+thisWidth)/2;
+					root += (lastWidth+thisWidth)/2;
 					bounds += (thisWidth+lastWidth)/2;
-					_digits[i].transform.Translate (_root*Scale.x,0,0);
+					_digits[i].transform.Translate (root*Scale.x,0,0);
 				}else{
 					bounds += thisWidth;
 				}
@@ -124,9 +124,9 @@ public class SpriteNumber : MonoBehaviour {
 			// Centre alignment subtracts the last width so the first and last sprite centres
 			// straddle the origin.
 			bounds -= thisWidth;
-			_start = (bounds/2) * Scale.x;
+			start = (bounds/2) * Scale.x;
 			for(int i=0; i<MaxDigits; i++){
-				_digits[i].transform.Translate (-_start, 0, 0);
+				_digits[i].transform.Translate (-start, 0, 0);
 			}
 		}
 	}
