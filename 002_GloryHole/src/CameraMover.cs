@@ -66,9 +66,6 @@ public class CameraMover : MonoBehaviour {
 		float t = (Time.timeSinceLevelLoad - _startTime) / 2;
 		_translate = _points[_targetViewPoint] - transform.position;
 		
-		float deltaZ = transform.position.z - _points[_targetViewPoint].z;
-		float deltaX = transform.position.x - _points[_targetViewPoint].x;
-		
 		transform.position = Vector3.Lerp( transform.position, _points[_targetViewPoint], t );
 		
 		if ( t >= 1 ) {
