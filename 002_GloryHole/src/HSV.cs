@@ -15,7 +15,7 @@ public class HSV : MonoBehaviour {
 		float h, r, g, b;
 		if ( _firstTime ) {
 			_firstTime = false;
-			h = 000;
+			h = 0;
 		} else {
 			h = UnityEngine.Random.Range( 100f, 360f );
 		}
