@@ -163,10 +163,7 @@ public class Hole : MonoBehaviour {
 		if ( holeIndex >= _parts.Length || holeIndex < 0 )  {
 			if ( hideIfLast ) {
 				show = false;
-				_currentHole = -1;
-				for ( int i=0; i<_parts.Length; i++ ) {
-					_parts[i].gameObject.SetActive( false );
-				}
+				HideHoles();
 			} else {
 				holeIndex = _parts.Length-1;
 			}
